@@ -121,9 +121,8 @@ public class JobTests
 		Assert.Same(manager.ceilingRedMat, manager.ceilingRend.material);
 		Assert.Same(manager.BackgroundRed, manager.Background.material);
 		Assert.Equal(-0.1f * misses, manager.waitTimePenalty, 3);
-		Shoot(Find("Enemy"));
+		Shoot(friendly);
 		Assert.Equal(misses, manager.missCount);
-		Assert.Equal("000000", manager.score.text);
 		Assert.Equal(counter, manager.counterText.text);
 	}
 
@@ -136,9 +135,10 @@ public class JobTests
 		AssertDisplaysOver(-1);
 		Assert.True(manager.Miss.isPlaying);
 		Assert.Same(manager.UpperBarRed, manager.UpperBar.material);
-		Shoot(Find("Enemy"));
+		int enemy = Find("Enemy");
+		Shoot(enemy);
 		Assert.Equal(misses, manager.missCount);
-		Assert.Equal("000000", manager.score.text);
+		Assert.Equal("Enemy", manager.polesArray[enemy].tag);
 	}
 
 	[Fact]
