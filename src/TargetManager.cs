@@ -112,20 +112,20 @@ public class TargetManager : MonoBehaviour
 				{
 					if (polesArray[0].tag == "Friendly" && polesArray[1].tag == "Friendly")
 					{
-						polesArray[i] = (GameObject) Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(-0.49f, 2.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
+						polesArray[i] = Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(-0.49f, 2.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
 					}
 					else if (polesArray[0].tag == "Enemy" && polesArray[1].tag == "Enemy")
 					{
-						polesArray[i] = (GameObject) Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(2.51f, 5.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
+						polesArray[i] = Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(2.51f, 5.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
 					}
 					else
 					{
-						polesArray[i] = (GameObject) Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(-0.49f, 5.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
+						polesArray[i] = Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(-0.49f, 5.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
 					}
 				}
 				else
 				{
-					polesArray[i] = (GameObject) Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(-0.49f, 5.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
+					polesArray[i] = Instantiate(targetsArray[(int) Mathf.Round(UnityEngine.Random.Range(-0.49f, 5.49f))], leftPositionsArray[i].transform.position, leftPositionsArray[i].transform.rotation);
 				}
 				polesArray[i].transform.GetChild(0).gameObject.SetActive(false);
 				polesArray[i].transform.GetChild(2).gameObject.SetActive(false);

@@ -8,12 +8,12 @@ namespace UnityEngine
 	{
 		public string name;
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			GameObject copy = ((GameObject) original).Copy(null);
+			GameObject copy = (original as GameObject).Copy(null);
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			return copy;
+			return copy as T;
 		}
 
 		public static void Destroy(Object obj)
