@@ -86,7 +86,7 @@ public class TargetManager : MonoBehaviour
 	public virtual void DrawLaser()
 	{
 		Ray ray = new Ray(muzzle.transform.position, muzzle.transform.forward);
-		RaycastHit raycastHit = default(RaycastHit);
+		RaycastHit raycastHit;
 		if (Physics.Raycast(ray, out raycastHit, 100f))
 		{
 			obj = raycastHit.collider.gameObject;
@@ -208,9 +208,8 @@ public class TargetManager : MonoBehaviour
 			{
 				if (allowRotateTarget)
 				{
-					int y = 180;
 					Quaternion rotation = parObj.transform.rotation;
-					rotation.y = y;
+					rotation.y = 180;
 					parObj.transform.rotation = rotation;
 					cumulRot = 0;
 				}
@@ -285,9 +284,8 @@ public class TargetManager : MonoBehaviour
 			if (!(cumulRot <= 1800f))
 			{
 				allowRotateTarget = false;
-				int y = 180;
 				Quaternion rotation = parObj.transform.rotation;
-				rotation.y = y;
+				rotation.y = 180;
 				parObj.transform.rotation = rotation;
 				cumulRot = 0;
 				TargetRotate.Stop();
