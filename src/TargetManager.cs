@@ -151,8 +151,8 @@ public class TargetManager : MonoBehaviour
 	{
 		if (allowMoveTargetsIn)
 		{
-			float num = (Time.time - startTime) * speed;
-			fracJourney = num / journeyLength;
+			float distCovered = (Time.time - startTime) * speed;
+			fracJourney = distCovered / journeyLength;
 			for (int i = 0; i < 3; i++)
 			{
 				polesArray[i].transform.position = Vector3.Lerp(leftPositionsArray[i].transform.position, midPositionsArray[i].transform.position, fracJourney);
@@ -252,10 +252,10 @@ public class TargetManager : MonoBehaviour
 		if (allowGameOver)
 		{
 			gameOver.SetActive(true);
-			float num = 10 - (Time.time - countGameOver);
-			if (!(num < 0))
+			float secondsLeft = 10 - (Time.time - countGameOver);
+			if (!(secondsLeft < 0))
 			{
-				gemeOverText.text = "restart in " + num.ToString("F0") + " sec";
+				gemeOverText.text = "restart in " + secondsLeft.ToString("F0") + " sec";
 			}
 			else
 			{
@@ -278,9 +278,9 @@ public class TargetManager : MonoBehaviour
 	{
 		if (allowRotateTarget)
 		{
-			float num = Time.deltaTime * 1440f;
-			cumulRot += num;
-			parObj.transform.Rotate(Vector3.up * num);
+			float angle = Time.deltaTime * 1440f;
+			cumulRot += angle;
+			parObj.transform.Rotate(Vector3.up * angle);
 			if (!(cumulRot <= 1800f))
 			{
 				allowRotateTarget = false;
@@ -369,8 +369,8 @@ public class TargetManager : MonoBehaviour
 	{
 		if (allowMoveTargetsOut)
 		{
-			float num = (Time.time - startTime) * speed;
-			fracJourney = num / journeyLength;
+			float distCovered = (Time.time - startTime) * speed;
+			fracJourney = distCovered / journeyLength;
 			for (int i = 0; i < 3; i++)
 			{
 				polesArray[i].transform.position = Vector3.Lerp(midPositionsArray[i].transform.position, rightPositionsArray[i].transform.position, fracJourney);
