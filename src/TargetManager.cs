@@ -237,7 +237,7 @@ public class TargetManager : MonoBehaviour
 			passedTime = Time.time - startWaitTime;
 			timer = waitTime - passedTime;
 			counterText.text = timer.ToString("F1");
-			if (!(timer >= 0))
+			if (timer < 0)
 			{
 				CheckEnemy();
 				allowWaitTime = false;
@@ -253,7 +253,7 @@ public class TargetManager : MonoBehaviour
 		{
 			gameOver.SetActive(true);
 			float secondsLeft = 10 - (Time.time - countGameOver);
-			if (!(secondsLeft < 0))
+			if (secondsLeft >= 0)
 			{
 				gemeOverText.text = "restart in " + secondsLeft.ToString("F0") + " sec";
 			}
@@ -266,7 +266,7 @@ public class TargetManager : MonoBehaviour
 	
 	public virtual void TurnCullMask()
 	{
-		if (allowTrunCullMask && !(Time.time - waitTurnCullMask <= turnCullMaskTime))
+		if (allowTrunCullMask && Time.time - waitTurnCullMask > turnCullMaskTime)
 		{
 			cam.cullingMask = ~cam.cullingMask;
 			allowTrunCullMask = false;
@@ -281,7 +281,7 @@ public class TargetManager : MonoBehaviour
 			float angle = Time.deltaTime * 1440f;
 			cumulRot += angle;
 			parObj.transform.Rotate(Vector3.up * angle);
-			if (!(cumulRot <= 1800f))
+			if (cumulRot > 1800f)
 			{
 				allowRotateTarget = false;
 				Quaternion rotation = parObj.transform.rotation;
@@ -331,7 +331,7 @@ public class TargetManager : MonoBehaviour
 	
 	public virtual void WaitShow()
 	{
-		if (allowWaitShow && !(Time.time - waitShowStart <= 3f))
+		if (allowWaitShow && Time.time - waitShowStart > 3f)
 		{
 			for (int i = 0; i < 3; i++)
 			{
