@@ -191,7 +191,7 @@ public class TargetManager : MonoBehaviour
 				}
 				CheckEnemy();
 				missCount++;
-				miss.text = "Miss=" + missCount.ToString();
+				miss.text = "Miss=" + missCount;
 				if (missCount >= 10)
 				{
 					allowGameOver = true;
@@ -301,7 +301,7 @@ public class TargetManager : MonoBehaviour
 			{
 				TurnRed();
 				missCount++;
-				miss.text = "Miss=" + missCount.ToString();
+				miss.text = "Miss=" + missCount;
 				if (missCount >= 10)
 				{
 					allowGameOver = true;
